@@ -11,8 +11,6 @@ using Object = UnityEngine.Object;
 
 public static class Host
 {
-    const string Usage = "usage: click METHOD | look YAW PITCH | fire SECONDS | turret | wait SECONDS";
-
     public static void Main(string[] args)
     {
         Register();
@@ -61,7 +59,7 @@ public static class Host
                 Run(n[0]);
                 break;
             default:
-                Console.WriteLine(Usage);
+                Console.WriteLine("usage: click METHOD | look YAW PITCH | fire SECONDS | turret | wait SECONDS");
                 break;
         }
     }
@@ -83,7 +81,7 @@ public static class Host
 
     static void Show()
     {
-        Console.WriteLine($"[{SceneManager.current}] {Engine.time:0.00} s, time x{Time.timeScale}, cursor {(Cursor.visible ? "free" : "locked")}");
+        Console.WriteLine($"[{SceneManager.current}] {Engine.time:0.00} s, time x{Time.timeScale}, cursor {Cursor.lockState}");
         foreach (var t in Object.FindObjectsOfType<Text>())
         {
             Console.WriteLine($"  {t.name}: {t.text}");
@@ -154,7 +152,7 @@ public static class Host
     {
         var a = g.AddComponent<Animation>();
         a.clips["orcwalk"] = 1;
-        a.clips["orcattack"] = 1.5f;
+        a.clips["orcattack"] = 2;
         a.clips["orcdamage"] = 0.5f;
         a.clips["orcdie"] = 2;
         return a;
@@ -170,19 +168,8 @@ public static class Host
     static GameObject Orc(string name, bool fast, int hp, float speed, int points)
     {
         var g = Box(Prefab(name), 1, 2, 1);
-        MonsterBase m;
-        if (fast)
-        {
-            var m2 = g.AddComponent<Monster2>();
-            m2.speed = speed;
-            m = m2;
-        }
-        else
-        {
-            var m1 = g.AddComponent<Monster1>();
-            m1.speed = speed;
-            m = m1;
-        }
+        MonsterBase m = fast ? g.AddComponent<Monster2>() : g.AddComponent<Monster1>();
+        ((dynamic)m).speed = speed;
         m.maxhp = hp;
         m.haspoint = points;
         g.AddComponent<Rigidbody>();
@@ -206,7 +193,7 @@ public static class Host
         var hud = Screen("HUD", true);
 
         var house = Box(Make("House", null, 0, 1, 0), 6, 2, 6).AddComponent<Player>();
-        house.maxhp = 500;
+        house.maxhp = 1000;
         house.hpText = Label(hud, "House hp");
         house.hpBar = Make("House hp bar", hud.transform);
         house.otherParts = new GameObject[0];
@@ -243,12 +230,13 @@ public static class Host
         wb.gun = turret;
         wb.bulletGauge = Gauge(hud, "Turret gauge", 1);
         wb.batteryBulletParent = Make("Turret bullets");
+        wb.player = player;
 
         var gm = Make("Game manager").AddComponent<gamemanager>();
         gm.player = player;
         gm.house = house;
         gm.spownPoint = new[] { (40, 20), (-40, 20), (0, 45), (35, -30), (-35, -30) }.Select(p => Make("Spawn point", null, p.Item1, 1, p.Item2).transform).ToArray();
-        gm.enemys = new[] { Orc("Orc", false, 90, 2, 10), Orc("Fast orc", true, 50, 4, 20), Orc("Big orc", false, 300, 1.5f, 50) };
+        gm.enemys = new[] { Orc("Orc", false, 90, 1.5f, 10), Orc("Fast orc", true, 50, 3, 20), Orc("Big orc", false, 300, 1, 50) };
         gm.pauseUI = Screen("Pause", false);
         Label(gm.pauseUI, "Pause").text = "PAUSE";
         gm.resultUI = Screen("Result", false);

@@ -29,6 +29,60 @@ public class MonsterBase : EnemyBase
         monsterAnimation.Play("orcwalk");
     }
 
+    protected override void Update()
+    {
+        base.Update();
+
+        frameCount++;
+        SetAction(action());
+    }
+
+    void SetAction(Action next)
+    {
+        if (next != action)
+        {
+            action = next;
+            frameCount = 0;
+            p_animationTime = 0;
+        }
+    }
+
+    public override void AddDamage(Player pointer, int damage)
+    {
+        hp = Mathf.Min(Mathf.Max(0, hp - damage), maxhp);
+        this.pointer = pointer;
+
+        if (hp == 0)
+        {
+            SetAction(actionDie);
+        }
+        else
+        {
+            audioSouce.PlayOneShot(damageSound);
+            SetAction(actionDamage);
+        }
+    }
+
+    public override void attackzone(Collider collision)
+    {
+        Player p = collision.gameObject.GetComponent<Player>();
+
+        if (p != null)
+        {
+            if (action == actionWalk)
+            {
+                SetAction(actionAttack);
+            }
+
+            if (attack)
+            {
+                attack = false;
+                p.AddDamage(damage);
+                audioSouce.PlayOneShot(hitSound);
+            }
+        }
+    }
+
     Action actionWalk()
     {
         move();

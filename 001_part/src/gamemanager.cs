@@ -54,6 +54,21 @@ public class gamemanager : MonoBehaviour
         Spown(1, 0);
     }
 
+    void Update()
+    {
+        for (int i = 0; i < timeElapsed.Length; i++)
+        {
+            timeElapsed[i] += Time.deltaTime * Time.timeScale;
+        }
+
+        if (house.GetHp() <= 0 && scene != sleep)
+        {
+            scene = result;
+        }
+
+        scene = scene();
+    }
+
     public void BackTitle()
     {
         SceneManager.LoadScene("Title");

@@ -7,6 +7,7 @@ public class weapon_battery : MonoBehaviour
     float gauge = 1;
     public GameObject batteryBulletParent;
     public BulletGauge bulletGauge;
+    public Player player;
 
     // Start is called before the first frame update
     void Start()
@@ -34,6 +35,7 @@ public class weapon_battery : MonoBehaviour
                 gauge = 0;
 
                 var b = Instantiate(gun, hit.point, transform.rotation) as GameObject;
+                b.GetComponent<Battery>().player = player;
                 // Resets rotation so the turret stands upright whatever the view angle.
                 b.transform.eulerAngles = new Vector3(0, 0, 0);
             }

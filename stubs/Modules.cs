@@ -176,13 +176,15 @@ public class AudioClip : Object
 {
 }
 
-/// <summary>There is no sound device: a source keeps the names of the clips it played.</summary>
+/// <summary>There is no sound device: a one-shot plays nothing; the music only keeps whether it plays.</summary>
 public class AudioSource : Component
 {
     public bool isPlaying;
-    public string played = "";
 
-    public void PlayOneShot(AudioClip clip) => played += clip.name + " ";
+    public void PlayOneShot(AudioClip clip)
+    {
+    }
+
     public void Stop() => isPlaying = false;
 }
 

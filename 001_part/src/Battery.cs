@@ -35,7 +35,7 @@ public class Battery : MonoBehaviour
             if (charge > pace)
             {
                 charge = 0;
-                GameObject b = Instantiate(bullet, transform.position, transform.rotation) as GameObject;
+                GameObject b = Instantiate(bullet, transform.position, transform.rotation);
                 b.GetComponent<SuikaBullet>().player = player;
                 b.GetComponent<Rigidbody>().AddForce(transform.forward * 45);
                 // Turret shots deal 5 instead of the bullet's default 45.

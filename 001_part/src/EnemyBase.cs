@@ -23,7 +23,7 @@ public class EnemyBase : MonoBehaviour
 
     protected virtual void Update()
     {
-        hpbar.transform.localScale = new Vector3((float)hp / (float)maxhp, 1, 1);
+        hpbar.transform.localScale = new Vector3((float)hp / maxhp, 1, 1);
     }
 
     public virtual void AddDamage(Player pointer, int damage)

@@ -38,7 +38,7 @@ public class Player : MonoBehaviour
 
         if(hpBar != null)
         {
-            hpBar.transform.localScale = new Vector3((float)hp / (float)maxhp, 1, 1);
+            hpBar.transform.localScale = new Vector3((float)hp / maxhp, 1, 1);
         }
 
         // Repeats every frame while hp is 0, not just once on death.

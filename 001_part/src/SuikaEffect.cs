@@ -10,7 +10,7 @@ public class SuikaEffect : MonoBehaviour
     {
         for (int i = 0; i < Num; i++)
         {
-            var Q = Instantiate(QSuika, transform) as GameObject;
+            var Q = Instantiate(QSuika, transform);
             // 120° steps spread three copies over a full turn; other Num values overlap or leave
             // gaps.
             Q.transform.Rotate(0, i * 120, 0);

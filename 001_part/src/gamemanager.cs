@@ -235,7 +235,7 @@ public class gamemanager : MonoBehaviour
     {
         // Prefab roots need EnemyBase; the scene's house and player are set here, as prefabs
         // cannot reference scene objects.
-        var enemy = Instantiate(enemys[ENum], spownPoint[PNum].position, transform.rotation) as GameObject;
+        var enemy = Instantiate(enemys[ENum], spownPoint[PNum].position, transform.rotation);
         enemy.GetComponent<EnemyBase>().house = house;
         enemy.GetComponent<EnemyBase>().player = player;
 

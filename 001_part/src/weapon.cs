@@ -27,7 +27,7 @@ public class weapon : MonoBehaviour
                 {
                     count = pace;
                     gauge -= 1;
-                    var b = Instantiate(bullet, transform.position, transform.rotation) as GameObject;
+                    var b = Instantiate(bullet, transform.position, transform.rotation);
                     b.GetComponent<SuikaBullet>().player = player;
 
                     b.GetComponent<Rigidbody>().AddForce(transform.forward * 20);

@@ -34,7 +34,7 @@ public class weapon_battery : MonoBehaviour
             {
                 gauge = 0;
 
-                var b = Instantiate(gun, hit.point, transform.rotation) as GameObject;
+                var b = Instantiate(gun, hit.point, transform.rotation);
                 b.GetComponent<Battery>().player = player;
                 // Resets rotation so the turret stands upright whatever the view angle.
                 b.transform.eulerAngles = new Vector3(0, 0, 0);

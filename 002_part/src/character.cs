@@ -5,10 +5,6 @@ using UnityEngine;
 [Serializable]
 public class character : MonoBehaviour
 {
-	public character() : base()
-	{
-	}
-
 	/// <summary>
 	/// Unity runs an IEnumerator Start as a coroutine, so each clip gets four seconds before the
 	/// next.

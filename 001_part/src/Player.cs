@@ -44,9 +44,9 @@ public class Player : MonoBehaviour
         // Repeats every frame while hp is 0, not just once on death.
         if(hp <= 0)
         {
-            foreach (var i in otherParts)
+            foreach (var part in otherParts)
             {
-                Destroy(i);
+                Destroy(part);
             }
         }
 
